@@ -118,6 +118,7 @@ public class GameManager : MonoBehaviour
             Destroy(projectiles[i].gameObject);
 
         Player_script.Instance.Revive_player();
+        walls_not_active = player_invisible = player_power = false;
         start_power_up("godmode");
     }
 
@@ -225,9 +226,9 @@ public class GameManager : MonoBehaviour
         else if (mode == "power")
             player_power = true;
 
-        StopAllCoroutines();
+        StopCoroutine("end_power_up");
         warning_sign.SetActive(false);
-        StartCoroutine(end_power_up());
+        StartCoroutine("end_power_up");
     }
 
     IEnumerator end_power_up()

@@ -87,7 +87,6 @@ public class Ingame_gui : MonoBehaviour
 
     public void continue_game()
     {
-        MusicManager.Instance.play_sound("btn");
         pause_btn();
     }
 

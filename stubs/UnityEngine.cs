@@ -191,6 +191,7 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal List<IEnumerator> routines = new List<IEnumerator>();
+        Dictionary<IEnumerator, string> named = new Dictionary<IEnumerator, string>();
         internal bool started;
 
         // Runs to the first yield now, then a step a frame.
@@ -200,9 +201,17 @@ namespace UnityEngine
                 routines.Add(routine);
         }
 
-        public void StopAllCoroutines()
+        // The form by a method's name, which StopCoroutine(name) can stop.
+        public void StartCoroutine(string method)
         {
-            routines.Clear();
+            IEnumerator routine = (IEnumerator)GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
+            named[routine] = method;
+            StartCoroutine(routine);
+        }
+
+        public void StopCoroutine(string method)
+        {
+            routines.RemoveAll(r => named.GetValueOrDefault(r) == method);
         }
 
         // Unity calls the scripts' lifecycle methods by name, private as they are.

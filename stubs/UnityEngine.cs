@@ -204,7 +204,7 @@ namespace UnityEngine
         // The form by a method's name, which StopCoroutine(name) can stop.
         public void StartCoroutine(string method)
         {
-            IEnumerator routine = (IEnumerator)GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
+            IEnumerator routine = (IEnumerator)Call(method);
             named[routine] = method;
             StartCoroutine(routine);
         }
@@ -215,9 +215,9 @@ namespace UnityEngine
         }
 
         // Unity calls the scripts' lifecycle methods by name, private as they are.
-        internal void Call(string method, params object[] args)
+        internal object Call(string method, params object[] args)
         {
-            GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
+            return GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
         }
     }
 

@@ -71,7 +71,7 @@ namespace UnityEngine
             foreach (MonoBehaviour m in live.Where(m => m.gameObject.activeInHierarchy))
                 m.Call("Update");
             foreach (var (m, r) in routines)
-                if (m.routines.Contains(r) && m.gameObject.activeInHierarchy && !r.MoveNext())
+                if (m.routines.Contains(r) && m.gameObject.activeInHierarchy && !r.routine.MoveNext())
                     m.routines.Remove(r);
 
             if (next_scene != null)
@@ -111,7 +111,7 @@ namespace UnityEngine
                 made.gameObject = copy;
                 if (made is MonoBehaviour m)
                 {
-                    m.routines = new List<IEnumerator>();
+                    m.routines = new List<(IEnumerator routine, string method)>();
                     m.started = false;
                 }
                 copy.components.Add(made);
@@ -190,28 +190,31 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        internal List<IEnumerator> routines = new List<IEnumerator>();
-        Dictionary<IEnumerator, string> named = new Dictionary<IEnumerator, string>();
+        // Each running routine, with the method's name when it was started by name.
+        internal List<(IEnumerator routine, string method)> routines = new List<(IEnumerator routine, string method)>();
         internal bool started;
 
-        // Runs to the first yield now, then a step a frame.
         public void StartCoroutine(IEnumerator routine)
         {
-            if (routine.MoveNext())
-                routines.Add(routine);
+            Begin(routine, null);
         }
 
         // The form by a method's name, which StopCoroutine(name) can stop.
         public void StartCoroutine(string method)
         {
-            IEnumerator routine = (IEnumerator)Call(method);
-            named[routine] = method;
-            StartCoroutine(routine);
+            Begin((IEnumerator)Call(method), method);
+        }
+
+        // Runs to the first yield now, then a step a frame.
+        void Begin(IEnumerator routine, string method)
+        {
+            if (routine.MoveNext())
+                routines.Add((routine, method));
         }
 
         public void StopCoroutine(string method)
         {
-            routines.RemoveAll(r => named.GetValueOrDefault(r) == method);
+            routines.RemoveAll(r => r.method == method);
         }
 
         // Unity calls the scripts' lifecycle methods by name, private as they are.
